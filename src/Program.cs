@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
+using System.IO;
 using System.Threading;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
@@ -23,6 +25,47 @@ namespace PvzPrint {
           Application.Run(new MainForm(show, tray));
         }
       }
+    }
+  }
+
+  class MainForm : Form {
+    internal static string SettingsPath = Application.UserAppDataPath + "/settings.json";
+    internal Settings settings = Settings.Defaults();
+    bool tray;
+
+    public MainForm(EventWaitHandle show, bool tray) {
+      this.tray = tray;
+      Text = "PvzPrint";
+      try { settings = new JavaScriptSerializer().Deserialize<Settings>(File.ReadAllText(SettingsPath)) ?? settings; } catch (Exception) {}
+      Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = settings });
+      Controls.Add(new Button { Text = "Print", Dock = DockStyle.Bottom });
+      Controls[1].Click += (o, e) => Print();
+      new NotifyIcon { Icon = SystemIcons.Application, Visible = true }.DoubleClick += (o, e) => ShowWindow();
+      CreateHandle();
+      ThreadPool.RegisterWaitForSingleObject(show, (o, t) => BeginInvoke((Action)ShowWindow), null, -1, false);
+    }
+
+    protected override void SetVisibleCore(bool value) {
+      base.SetVisibleCore(value && !tray);
+    }
+
+    void ShowWindow() {
+      tray = false;
+      Show();
+      Activate();
+    }
+
+    void Print() {
+      File.WriteAllText(SettingsPath, new JavaScriptSerializer().Serialize(settings));
+      var doc = new PrintDocument();
+      if (settings.Printer != "") doc.PrinterSettings.PrinterName = settings.Printer;
+      doc.DefaultPageSettings.PaperSize = new PaperSize("Label", (int)(settings.WidthMm / .254), (int)(settings.HeightMm / .254));
+      doc.PrintPage += (o, e) => {
+        e.Graphics.PageUnit = GraphicsUnit.Millimeter;
+        e.Graphics.TranslateTransform(settings.MarginMm, settings.MarginMm);
+        e.Graphics.DrawString(settings.LastText, new Font(Font.FontFamily, Font.Size * settings.Scale), Brushes.Black, 0, 0);
+      };
+      doc.Print();
     }
   }
 
